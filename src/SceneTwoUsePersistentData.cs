@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Each call installs a socket and fills the first empty one with a crystal, without spending
+/// inventory.
+/// </summary>
+public class SceneTwoUsePersistentData : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        quickUpgrade();
+
+        bool a = PersistentData.Instance.generous;
+        Debug.Log(a);
+
+        // Generous setting grants a second socket and crystal on top of the first.
+        if (a) {
+            quickUpgrade();
+        }
+
+    }
+
+    private void quickUpgrade() {
+        SocketController socketController = Camera.main.transform.Find("UI").Find("EnergyBar").GetComponent<SocketController>();
+        socketController.InstallSocket();
+        socketController.InstallCrystal();
+    }
+}
