@@ -43,7 +43,7 @@ public class TextHandler : MonoBehaviour
         manager = Camera.main.GetComponent<SoundClipManager>();
     }
 
-    public void QueueMessage(string text, bool fade, bool strong, List<UnityEvent> consequences = null, bool makeDroidSound = false){
+    public void QueueMessage(string text, bool fade = false, bool strong = false, List<UnityEvent> consequences = null, bool makeDroidSound = false){
         message m = new message();
         // Choice prompt: the 7-character tag is dropped and each ';' part becomes a line, e.g.
         // "<event>Go?;Yes;No" shows "Go?<br>Yes<br>No<br>". consequences must be non-null, one per
