@@ -20,7 +20,7 @@ namespace UnityEngine
         internal static readonly HashSet<Object> toDestroy = new HashSet<Object>();
         internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         internal static bool building;
-        internal static int nextOrder;
+        internal static int nextOrder, frame;
         internal static string pendingScene;
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -101,6 +101,7 @@ namespace UnityEngine
         // One frame: starts, physics, Update, coroutines, LateUpdate, destroys, then a pending scene load.
         public static void Step()
         {
+            frame++;
             Time.realtimeSinceStartup += Time.deltaTime;
             List<MonoBehaviour> fresh;
             while ((fresh = behaviours.Where(b => Live(b) && !b.started).OrderBy(b => b.order).ToList()).Count > 0)
@@ -116,7 +117,8 @@ namespace UnityEngine
             SendAll("Update");
             foreach (Coroutine co in coroutines.ToList())
             {
-                if (co.stopped || co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) continue;
+                // One started this frame already ran to its first yield.
+                if (co.stopped || co.frame == frame || co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) continue;
                 bool more;
                 try { more = co.routine.MoveNext(); }
                 catch (Exception e) { Print("exception: " + e); more = false; }

@@ -175,7 +175,7 @@ namespace UnityEngine
         // Runs to the first yield now, then a step each frame after Update.
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            var co = new Coroutine { owner = this, routine = routine };
+            var co = new Coroutine { owner = this, routine = routine, frame = Engine.frame };
             if (routine.MoveNext()) Engine.coroutines.Add(co);
             return co;
         }
@@ -198,6 +198,7 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal IEnumerator routine;
         internal bool stopped;
+        internal int frame;
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
