@@ -58,6 +58,7 @@ public class MovementTests
         float top = Player.y;
         Run(20, KeyCode.Mouse0);
         Assert.InRange(top - Player.y, 0.5f, 20 * 3 * 0.02f + 0.3f);
+        Assert.True(Find("Player").GetComponent<Animator>().GetBool("IsGliding"));
         Assert.Equal(1, Bar.powerLevel);
     }
 

@@ -38,7 +38,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetTrigger(string name) { parameters[name] = true; }
         public void ResetTrigger(string name) { parameters[name] = false; }
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) ? (float)v : 0;
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
     }
 
@@ -60,7 +59,6 @@ namespace UnityEngine
     {
         readonly Vector3[] positions = new Vector3[2];
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     // Prints its text, with the object's path, whenever it changes to a non-empty one.

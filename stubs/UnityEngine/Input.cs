@@ -5,11 +5,10 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None, Space, Escape, Return, Tab,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        Space, Escape,
+        Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        LeftShift, UpArrow, DownArrow, LeftArrow, RightArrow,
-        Mouse0, Mouse1, Mouse2
+        Mouse0
     }
 
     public static class Input
@@ -50,7 +49,7 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get; internal set; }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Locked }
 
     public static class Cursor
     {

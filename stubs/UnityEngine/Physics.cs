@@ -232,7 +232,6 @@ namespace UnityEngine
             return hit.collider != null;
         }
 
-        public static bool Linecast(Vector3 start, Vector3 end) => Linecast(start, end, out _, DefaultRaycastLayers);
         public static bool Linecast(Vector3 start, Vector3 end, int layerMask) => Linecast(start, end, out _, layerMask);
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit) => Linecast(start, end, out hit, DefaultRaycastLayers);
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit, int layerMask) =>

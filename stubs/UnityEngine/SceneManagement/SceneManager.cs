@@ -1,7 +1,7 @@
 // Stand-in for the engine's scene loading: the scene is swapped at the end of the frame.
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public static class SceneManager
     {
