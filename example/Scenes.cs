@@ -201,6 +201,7 @@ public static class Scenes
     static void OverworldTwo()
     {
         SceneChange change = PlayRig();
+        Make("Fade").AddComponent<FadeIn>().PreWait = 0.5f;
         Make("Upgrades").AddComponent<SceneTwoUsePersistentData>();
 
         // Right (D): the drop-off and the tunnel.

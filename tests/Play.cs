@@ -28,7 +28,11 @@ public static class Play
         Program.Run(1);
     }
 
-    public static void Run(int frames, params KeyCode[] keys) => Program.Run(frames, keys);
+    public static void Run(int frames, params KeyCode[] keys)
+    {
+        Program.Run(frames, keys);
+        Assert.DoesNotContain(Engine.Printed, l => l.StartsWith("exception:"));
+    }
 
     public static void Press(params KeyCode[] keys)
     {
@@ -52,6 +56,6 @@ public static class Play
     {
         Input.Hold(new[] { key });
         for (int i = 0; i < most && !done(); i++) Engine.Step();
-        Input.Hold(new KeyCode[0]);
+        Run(0);
     }
 }

@@ -21,6 +21,7 @@ public class SceneTests
     public void FourSabotagesFadeOutIntoTheChaosEnding()
     {
         Load("Overworld 2");
+        Run(250);  // faded in to 0.93
         for (int i = 1; i <= 4; i++)
         {
             string conduit = "Conduit " + i;
@@ -34,9 +35,9 @@ public class SceneTests
         Assert.True(PersistentData.Instance.runComplete);
         Assert.False(PersistentData.Instance.normie);
         Run(150);
-        Assert.InRange(Brightness, 0.2f, 0.3f);
+        Assert.InRange(Brightness, 0.1f, 0.2f);
         Assert.Equal("Overworld 2", Engine.SceneName);
-        Run(60);
+        Run(50);
         Assert.Equal("Overworld 3", Engine.SceneName);
     }
 
