@@ -175,14 +175,14 @@ public static class Scenes
         Make("Fade").AddComponent<FadeIn>().PreWait = 0.5f;
         Make("Results Board", null, 0, 3, -8).AddComponent<TextMesh>().gameObject.AddComponent<SceneOneUsePersistentData>();
 
-        // Walk right (D) to the caches and the pylon.
+        // Walk right (D) to the caches; back (S) and right to the pylon.
         GameObject caches = Make("Caches");
         for (int i = 0; i < 3; i++)
         {
             Spot("Cache" + i, 5 + 3 * i, 0, 1.5f, caches).AddComponent<Cache>();
         }
         caches.AddComponent<RandomizeCaches>();
-        GameObject pylon = Make("Pylon", null, 18, 0, 0);
+        GameObject pylon = Make("Pylon", null, 8, 0, -8);
         Box(pylon, 4, 6, 4, true, 3);
         pylon.AddComponent<Pylon>();
 

@@ -124,8 +124,8 @@ public class EnergyTests
     {
         Load("Overworld");
         GameObject pylon = Find("Pylon");
-        Find("Player").transform.position = new Vector3(14, 0, 0);
-        WalkUntil(KeyCode.D, () => Find("Player").GetComponent<CharControlMovement>().ClosePowerPylon != null);
+        Find("Player").transform.position = new Vector3(8, 0, -3);
+        WalkUntil(KeyCode.S, () => Find("Player").GetComponent<CharControlMovement>().ClosePowerPylon != null);
         Run(2);
         Assert.Equal("Press [E] to power pylon with a crystal.", Display);
         Press(KeyCode.E);
