@@ -34,14 +34,13 @@ namespace UnityEngine
         public static void Asset(string assetName, Object asset)
         {
             assets[assetName] = asset;
-            if (asset is GameObject go) MarkAsset(go.transform);
+            if (asset is GameObject go) Leave(go.transform);
         }
 
-        static void MarkAsset(Transform t)
+        static void Leave(Transform t)
         {
-            t.gameObject.isAsset = true;
             objects.Remove(t.gameObject);
-            foreach (Transform c in t.children) MarkAsset(c);
+            foreach (Transform c in t.children) Leave(c);
         }
 
         // Destroys the whole scene and runs the builder for the named one.

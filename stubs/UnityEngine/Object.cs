@@ -43,8 +43,8 @@ namespace UnityEngine
                 {
                     if (f.GetValue(o) is Object target && map.TryGetValue(target, out Object mapped)) f.SetValue(o, mapped);
                 }
-                Engine.Awaken((MonoBehaviour)o);
             }
+            foreach (MonoBehaviour b in map.Values.OfType<MonoBehaviour>()) Engine.Awaken(b);
             return (T)(Object)copy;
         }
     }
@@ -53,7 +53,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         bool active = true;
-        internal bool isAsset;
         public int layer;
         public Transform transform { get; }
 
@@ -124,7 +123,7 @@ namespace UnityEngine
                 Component cc = c.Copy();
                 cc.gameObject = copy;
                 copy.components.Add(cc);
-                if (cc is MonoBehaviour b) { b.Reset(); Engine.behaviours.Add(b); }
+                if (cc is MonoBehaviour b) { b.Renew(); Engine.behaviours.Add(b); }
                 map[c] = cc;
             }
             foreach (Transform child in transform.children) child.gameObject.CloneInto(copy.transform, map);
@@ -138,7 +137,7 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
-        internal virtual Component Copy() => (Component)MemberwiseClone();
+        internal Component Copy() => (Component)MemberwiseClone();
     }
 
     public class Behaviour : Component
@@ -151,7 +150,7 @@ namespace UnityEngine
         internal bool awoken, started;
         internal int order = Engine.nextOrder++;
 
-        internal void Reset()
+        internal void Renew()
         {
             awoken = started = destroyed = false;
             order = Engine.nextOrder++;

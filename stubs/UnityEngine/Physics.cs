@@ -16,7 +16,7 @@ namespace UnityEngine
         // Axis-aligned bounds; rotation is ignored.
         internal virtual void Bounds(out Vector3 min, out Vector3 max) { min = max = transform.position + center; }
         internal virtual bool IsSphere(out Vector3 c, out float r) { c = Vector3.zero; r = 0; return false; }
-        internal bool Live => !destroyed && enabled && gameObject.activeInHierarchy && !gameObject.isAsset;
+        internal bool Live => !destroyed && enabled && gameObject.activeInHierarchy;
 
         internal bool Contains(Vector3 p)
         {
