@@ -7,16 +7,6 @@ public class DialogueTests
     static CharControlMovement Mover => Find("Player").GetComponent<CharControlMovement>();
     static TextHandler Handler => Find("DisplayText").GetComponent<TextHandler>();
 
-    // Presses E, then lets the next line show.
-    static void Next(int times = 1)
-    {
-        for (int i = 0; i < times; i++)
-        {
-            Press(KeyCode.E);
-            Run(1);
-        }
-    }
-
     static void TalkTo(float fromX)
     {
         Find("Player").transform.position = new Vector3(fromX, 0, 0);

@@ -39,6 +39,16 @@ public static class Play
         foreach (KeyCode k in keys) Program.Run(1, new[] { k });
     }
 
+    // Presses E, then lets the next line show.
+    public static void Next(int times = 1)
+    {
+        for (int i = 0; i < times; i++)
+        {
+            Press(KeyCode.E);
+            Run(1);
+        }
+    }
+
     public static GameObject Find(string name) => GameObject.Find(name);
     public static SocketController Bar => Find("EnergyBar").GetComponent<SocketController>();
     public static Vector3 Player => Find("Player").transform.position;

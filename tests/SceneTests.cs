@@ -26,10 +26,7 @@ public class SceneTests
         {
             string conduit = "Conduit " + i;
             WalkUntil(KeyCode.A, () => Find("Player").GetComponent<CharControlMovement>().closeInteractable == Find(conduit));
-            Press(KeyCode.E);
-            Run(1);
-            Press(KeyCode.E);
-            Run(1);
+            Next(2);
             Press(KeyCode.Alpha1);
         }
         Assert.True(PersistentData.Instance.runComplete);
@@ -69,10 +66,7 @@ public class SceneTests
     {
         Load("Overworld 2");
         WalkUntil(KeyCode.S, () => Find("Player").GetComponent<CharControlMovement>().closeInteractable != null);
-        Press(KeyCode.E);
-        Run(1);
-        Press(KeyCode.E);
-        Run(1);
+        Next(2);
         Press(KeyCode.Alpha1);
         Assert.True(PersistentData.Instance.normie && PersistentData.Instance.runComplete);
         RunUntil(() => Engine.SceneName == "Overworld 4", 300);

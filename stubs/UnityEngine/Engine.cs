@@ -73,7 +73,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in behaviours.ToList()) Awaken(b);
         }
 
-        static bool Live(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
+        internal static bool Live(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
 
         // Calls a message by name whether private or public; an exception is printed and the frame goes on.
         internal static void Send(MonoBehaviour b, string message, params object[] args)

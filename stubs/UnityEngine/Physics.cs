@@ -177,7 +177,7 @@ namespace UnityEngine
         const float Eps = 1e-3f;
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        static IEnumerable<Collider> Colliders() =>
+        static List<Collider> Colliders() =>
             Engine.objects.SelectMany(o => o.components).OfType<Collider>().Where(c => c.Live).ToList();
 
         internal static bool BoxesOverlap(Vector3 a0, Vector3 a1, Vector3 b0, Vector3 b1) =>
@@ -242,7 +242,7 @@ namespace UnityEngine
         {
             foreach (Rigidbody rb in Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<Rigidbody>().ToList())
                 rb.Step();
-            List<Collider> all = Colliders().ToList();
+            List<Collider> all = Colliders();
             var now = new HashSet<(Collider, Collider)>();
             foreach (Collider a in all)
             {
@@ -273,7 +273,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour b in self.gameObject.components.OfType<MonoBehaviour>().ToList())
             {
-                if (!b.destroyed && b.enabled && b.gameObject.activeInHierarchy) Engine.Send(b, message, other);
+                if (Engine.Live(b)) Engine.Send(b, message, other);
             }
         }
     }
