@@ -195,6 +195,13 @@ public static class Scenes
         engineer.Consequences.Add(Event(() => { pass.SetGenerous(true); EnergyBar().RemoveInventoryCrystalVoid(); }));
         engineer.Consequences.Add(Event(() => pass.SetGenerous(false)));
         Thing("Sign", -12, 0, "The tunnel lies to the west.", "Mind the rocks.");
+
+        // Forward (W) and right (D): the workbench, where scrap and crystals go into the energy bar.
+        SocketController bar = EnergyBar();
+        var bench = Thing("Workbench", 8, 7, "A workbench with a socket press.",
+            "<event>Use it?;1: Press scrap into a socket.;2: Fit a crystal.");
+        bench.Consequences.Add(Event(bar.InstallSocketFromInventory));
+        bench.Consequences.Add(Event(bar.InstallCrystalFromInventory));
         Area("Tunnel Entrance", -20, 0, change.ChangeTotwo);
     }
 

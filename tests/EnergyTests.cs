@@ -80,15 +80,38 @@ public class EnergyTests
         Assert.True(Printed("CollectibleCrystals/Counter: x1"));
         Assert.True(Bar.RemoveInventoryCrystal());
         Assert.False(Bar.RemoveInventoryCrystal());
-        Bar.InstallSocketFromInventory();
-        Assert.False(SocketAt(0).gameObject.activeSelf);
-        Bar.AddInventoryScrapVoid();
-        Bar.InstallSocketFromInventory();
-        Assert.True(SocketAt(0).gameObject.activeSelf);
         Bar.UninstallCrystalVoid();
         Run(1100);  // each fading message shows for 5 s
-        string[] fails = { "any crystals in your inventory.", "any empty sockets to install a crystal.", "enough metal scrap.", "any crystals to uninstall." };
+        string[] fails = { "any crystals in your inventory.", "any empty sockets to install a crystal.", "any crystals to uninstall." };
         Assert.All(fails, f => Assert.True(Printed("FailText: You don't have " + f)));
+    }
+
+    // Walks into the workbench from its left and picks a choice.
+    static void UseWorkbench(KeyCode choice)
+    {
+        Find("Player").transform.position = new Vector3(4, 0, 7);
+        Run(1);
+        WalkUntil(KeyCode.D, () => Find("Player").GetComponent<CharControlMovement>().closeInteractable != null);
+        Run(1);
+        Next(2);
+        Press(choice);
+        Run(2);
+    }
+
+    [Fact]
+    public void WorkbenchTurnsCacheScrapAndCrystalsIntoPower()
+    {
+        Load("Overworld");
+        UseWorkbench(KeyCode.Alpha1);
+        Assert.Equal("You don't have enough metal scrap.", Fail);
+        Find("Player").transform.position = Vector3.zero;
+        WalkUntil(KeyCode.D, () => PersistentData.Instance.cachesCollected == 3);
+        UseWorkbench(KeyCode.Alpha1);
+        Assert.True(Printed("CollectibleScrap/Counter: x0"));
+        UseWorkbench(KeyCode.Alpha2);
+        Assert.True(Printed("CollectibleCrystals/Counter: x1"));
+        Press(KeyCode.M);
+        Assert.Equal(1, Bar.powerLevel);
     }
 
     [Fact]
