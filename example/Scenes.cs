@@ -211,8 +211,15 @@ public static class Scenes
         Make("Fade").AddComponent<FadeIn>().PreWait = 0.5f;
         Make("Upgrades").AddComponent<SceneTwoUsePersistentData>();
 
-        // Right (D): the drop-off and the tunnel.
-        Box(Make("DropOff", Make("Stop B", null, 6, 0, 0)), 4, 20, 4, true).gameObject.AddComponent<DropOff>();
+        // Ahead and right: a stop for every letter, rows of six 8 apart from Stop A at (10, 10), with
+        // walkways between them along x = 6, 14, ... and z = 6, 14, ...
+        for (int i = 0; i < 26; i++)
+        {
+            GameObject stop = Make("Stop " + (char)('A' + i), null, 10 + 8 * (i % 6), 0, 10 + 8 * (i / 6));
+            Box(Make("DropOff", stop), 4, 20, 4, true).gameObject.AddComponent<DropOff>();
+        }
+
+        // Right (D): the tunnel.
         GameObject tunnelAudio = Make("Tunnel Audio");
         var tunnel = tunnelAudio.AddComponent<AudioManager>();
         tunnel.AudioSources.Add(tunnelAudio.AddComponent<AudioSource>());

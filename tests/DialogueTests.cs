@@ -110,14 +110,23 @@ public class DialogueTests
         Assert.Equal("", Display);
     }
 
-    [Fact]
-    public void DropOffHandsOutAndReceivesDeliveries()
+    // Places the player left of a stop, walks in and returns the stop's drop-off.
+    static GameObject WalkIntoStop(char letter)
     {
-        Load("Overworld 2");
-        GameObject drop = Find("DropOff");
-        var inventory = Find("Player").GetComponent<DeliveryInventory>();
+        Transform stop = Find("Stop " + letter).transform;
+        Find("Player").transform.position = stop.position + new Vector3(-4, 0, 0);
+        Run(1);
         WalkUntil(KeyCode.D, () => Mover.closeDropOff != null);
         Run(2);
+        return stop.GetChild(0).gameObject;
+    }
+
+    [Fact]
+    public void DropOffHandsOutAPackageThatItsStopReceives()
+    {
+        Load("Overworld 2");
+        var inventory = Find("Player").GetComponent<DeliveryInventory>();
+        GameObject drop = WalkIntoStop('A');
         Assert.Equal("Press [E] to interact.", Display);
         Next();
         Assert.Equal("You have 1 packages to deliver.<br>[E]", Display);
@@ -134,24 +143,26 @@ public class DialogueTests
         WalkUntil(KeyCode.A, () => Mover.closeDropOff == null);
         Run(60);
         Assert.Equal(raised - 1.8f, drop.transform.position.y, 1);
+
+        WalkIntoStop(letter);
+        Next();
+        Assert.Equal("1 delivery to " + letter + " received.<br>[E]", Display);
+        Assert.Equal(1, PersistentData.Instance.packagesDelivered);
+    }
+
+    [Fact]
+    public void ManyDeliveriesArePluralAndOtherLettersStay()
+    {
+        Load("Overworld 2");
+        var inventory = Find("Player").GetComponent<DeliveryInventory>();
         inventory.Deliveries['B'] = 2;
         inventory.Deliveries['C'] = 1;
-        WalkUntil(KeyCode.D, () => Mover.closeDropOff != null);
+        WalkIntoStop('B');
         Next();
         Assert.Equal("2 deliveries to B received.<br>[E]", Display);
         Assert.Equal(2, PersistentData.Instance.packagesDelivered);
         Assert.Equal(0, inventory.Deliveries['B']);
         Assert.Equal(1, inventory.Deliveries['C']);
-    }
-
-    [Fact]
-    public void OneDeliveryIsSingular()
-    {
-        Load("Overworld 2");
-        WalkUntil(KeyCode.D, () => Mover.closeDropOff != null);
-        Find("Player").GetComponent<DeliveryInventory>().Deliveries['B'] = 1;
-        Next();
-        Assert.Equal("1 delivery to B received.<br>[E]", Display);
     }
 
     [Fact]
