@@ -4,13 +4,11 @@ using static Play;
 
 public class DialogueTests
 {
-    static CharControlMovement Mover => Find("Player").GetComponent<CharControlMovement>();
     static TextHandler Handler => Find("DisplayText").GetComponent<TextHandler>();
 
     static void TalkTo(float fromX)
     {
-        Find("Player").transform.position = new Vector3(fromX, 0, 0);
-        WalkUntil(fromX < 0 ? KeyCode.A : KeyCode.D, () => Printed("Press [E] to interact."));
+        WalkFrom(new Vector3(fromX, 0, 0), fromX < 0 ? KeyCode.A : KeyCode.D, () => Printed("Press [E] to interact."));
         Run(2);
     }
 
@@ -66,8 +64,7 @@ public class DialogueTests
     {
         Load("Overworld");
         Find("Engineer").GetComponent<NPCEngineer>().isFunctioning = false;
-        Find("Player").transform.position = new Vector3(-2, 0, 0);
-        WalkUntil(KeyCode.A, () => Mover.CloseNPCEngineer != null);
+        WalkFrom(new Vector3(-2, 0, 0), KeyCode.A, () => Mover.CloseNPCEngineer != null);
         Run(5);
         Assert.Equal("", Display);
         Next();
@@ -114,9 +111,7 @@ public class DialogueTests
     static GameObject WalkIntoStop(char letter)
     {
         Transform stop = Find("Stop " + letter).transform;
-        Find("Player").transform.position = stop.position + new Vector3(-4, 0, 0);
-        Run(1);
-        WalkUntil(KeyCode.D, () => Mover.closeDropOff != null);
+        WalkFrom(stop.position + new Vector3(-4, 0, 0), KeyCode.D, () => Mover.closeDropOff != null);
         Run(2);
         return stop.GetChild(0).gameObject;
     }

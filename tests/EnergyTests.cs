@@ -89,9 +89,7 @@ public class EnergyTests
     // Walks into the workbench from its left and picks a choice.
     static void UseWorkbench(KeyCode choice)
     {
-        Find("Player").transform.position = new Vector3(4, 0, 7);
-        Run(1);
-        WalkUntil(KeyCode.D, () => Find("Player").GetComponent<CharControlMovement>().closeInteractable != null);
+        WalkFrom(new Vector3(4, 0, 7), KeyCode.D, () => Mover.closeInteractable != null);
         Run(1);
         Next(2);
         Press(choice);
@@ -104,8 +102,7 @@ public class EnergyTests
         Load("Overworld");
         UseWorkbench(KeyCode.Alpha1);
         Assert.Equal("You don't have enough metal scrap.", Fail);
-        Find("Player").transform.position = Vector3.zero;
-        WalkUntil(KeyCode.D, () => PersistentData.Instance.cachesCollected == 3);
+        WalkFrom(Vector3.zero, KeyCode.D, () => PersistentData.Instance.cachesCollected == 3);
         UseWorkbench(KeyCode.Alpha1);
         Assert.True(Printed("CollectibleScrap/Counter: x0"));
         UseWorkbench(KeyCode.Alpha2);
@@ -147,8 +144,7 @@ public class EnergyTests
     {
         Load("Overworld");
         GameObject pylon = Find("Pylon");
-        Find("Player").transform.position = new Vector3(8, 0, -3);
-        WalkUntil(KeyCode.S, () => Find("Player").GetComponent<CharControlMovement>().ClosePowerPylon != null);
+        WalkFrom(new Vector3(8, 0, -3), KeyCode.S, () => Mover.ClosePowerPylon != null);
         Run(2);
         Assert.Equal("Press [E] to power pylon with a crystal.", Display);
         Press(KeyCode.E);

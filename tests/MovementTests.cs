@@ -132,7 +132,7 @@ public class MovementTests
         Load("Overworld 2");
         Power(2);
         Assert.Equal(2, Bar.powerLevel);
-        WalkUntil(KeyCode.W, () => Find("Player").GetComponent<CharControlMovement>().canClaw);
+        WalkUntil(KeyCode.W, () => Mover.canClaw);
         Run(30);
         Run(110, KeyCode.Mouse0);  // two units at one a second
         Assert.Equal(0, Bar.powerLevel);
@@ -145,7 +145,7 @@ public class MovementTests
         Assert.True(Find("Body").transform.Find("Arm").gameObject.activeSelf);
         Assert.Equal(5.5f, Player.y, 2);
         Assert.True(Player.z > 15);
-        Assert.False(Find("Player").GetComponent<CharControlMovement>().canClaw);
+        Assert.False(Mover.canClaw);
         Assert.Equal(0, Bar.powerLevel);
     }
 
@@ -158,7 +158,7 @@ public class MovementTests
         Load("Overworld 2");
         Power(2);
         Press(KeyCode.M);
-        WalkUntil(KeyCode.W, () => Find("Player").GetComponent<CharControlMovement>().canClaw);
+        WalkUntil(KeyCode.W, () => Mover.canClaw);
         Run(30);
         float y = Player.y;
         Run(frames, KeyCode.Mouse0);

@@ -52,6 +52,7 @@ public static class Play
     public static GameObject Find(string name) => GameObject.Find(name);
     public static SocketController Bar => Find("EnergyBar").GetComponent<SocketController>();
     public static Vector3 Player => Find("Player").transform.position;
+    public static CharControlMovement Mover => Find("Player").GetComponent<CharControlMovement>();
     public static bool Printed(string text) => Engine.Printed.Any(l => l.Contains(text));
     public static string Display => Find("DisplayText").GetComponent<TMPro.TextMeshProUGUI>().text;
 
@@ -67,5 +68,13 @@ public static class Play
         Input.Hold(new[] { key });
         for (int i = 0; i < most && !done(); i++) Engine.Step();
         Run(0);
+    }
+
+    // Places the player, lets a frame pass (leaving any trigger it was in), then walks as above.
+    public static void WalkFrom(Vector3 at, KeyCode key, System.Func<bool> done, int most = 400)
+    {
+        Find("Player").transform.position = at;
+        Run(1);
+        WalkUntil(key, done, most);
     }
 }

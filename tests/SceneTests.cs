@@ -25,7 +25,7 @@ public class SceneTests
         for (int i = 1; i <= 4; i++)
         {
             string conduit = "Conduit " + i;
-            WalkUntil(KeyCode.A, () => Find("Player").GetComponent<CharControlMovement>().closeInteractable == Find(conduit));
+            WalkUntil(KeyCode.A, () => Mover.closeInteractable == Find(conduit));
             Next(2);
             Press(KeyCode.Alpha1);
         }
@@ -55,8 +55,7 @@ public class SceneTests
     public void TunnelRouteLeavesTheRunIncomplete()
     {
         Load("Overworld");
-        Find("Player").transform.position = new Vector3(-17, 0, 0);
-        WalkUntil(KeyCode.A, () => Engine.SceneName == "Overworld 2", 300);
+        WalkFrom(new Vector3(-17, 0, 0), KeyCode.A, () => Engine.SceneName == "Overworld 2", 300);
         Assert.Equal("Overworld 2", Engine.SceneName);
         Assert.False(PersistentData.Instance.runComplete);
     }
@@ -65,7 +64,7 @@ public class SceneTests
     public void TerminalRouteTakesTheOtherEnding()
     {
         Load("Overworld 2");
-        WalkUntil(KeyCode.S, () => Find("Player").GetComponent<CharControlMovement>().closeInteractable != null);
+        WalkUntil(KeyCode.S, () => Mover.closeInteractable != null);
         Next(2);
         Press(KeyCode.Alpha1);
         Assert.True(PersistentData.Instance.normie && PersistentData.Instance.runComplete);
