@@ -103,7 +103,7 @@ public class BasicMovement : MonoBehaviour
         {
             // Projecting onto the hit normal keeps walking parallel to slopes instead of pushing
             // into or off them.
-            currentForward = Vector3.ProjectOnPlane(cameraTransform.forward, hit.normal);
+            currentForward = Vector3.ProjectOnPlane(cameraTransform.forward, hit.normal).normalized;
             currentRight = Vector3.Cross(currentForward, hit.normal).normalized;
 
             Debug.DrawRay(hit.point, hit.normal * hit.distance, Color.green);

@@ -120,7 +120,7 @@ public class CharControlMovement : MonoBehaviour
 
         // 128 is the resting bit of "EnemyHitbox" layer, 256 is the resting bit of the IgnorePlayer layer
         mask = 128;
-        mask = 256;
+        mask |= 256;
         mask = ~mask;
 
         animMaxVelocity = 15;
@@ -322,6 +322,8 @@ public class CharControlMovement : MonoBehaviour
         {
             isGliding = false;
             animatorController.SetBool("IsGliding", isGliding);
+            // Rests on the ground with one step of gravity, so walking off a ledge falls from rest.
+            jumpVelocity = -gravity * Time.deltaTime;
 
             // Landing after any powered glide charges one more unit for the partial time already
             // spent, then clears the timers.

@@ -7,8 +7,9 @@ using TMPro;
 /// </summary>
 public class SocketController : MonoBehaviour
 {
-    private int InventoryCrystals;
-    private int InventoryScrap;
+    // Set here, not in Start, so pickups that arrive before Start are kept.
+    private int InventoryCrystals = 0;
+    private int InventoryScrap = 0;
     public int powerLevel;
     private int powerPotential;
 
@@ -24,9 +25,6 @@ public class SocketController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        InventoryCrystals = 0;
-        InventoryScrap = 0;
-
         powerLevel = 0;
         powerPotential = 0;
 
@@ -196,7 +194,11 @@ public class SocketController : MonoBehaviour
 
     public void InstallSocketFromInventory(){
         if (RemoveInventoryScrap()) {
-            InstallSocketVoid();
+            if (!InstallSocket()) {
+                failTextHandler.QueueMessage("You already have the max sockets installed.", true, false);
+                //add the scrap back to inventory
+                AddInventoryScrap();
+            }
         } else {
             failTextHandler.QueueMessage("You don't have enough metal scrap.", true, false);
         }

@@ -13,6 +13,6 @@ public class Spin : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        transform.Rotate(transform.up, Time.deltaTime * spin);
+        transform.Rotate(Vector3.up, Time.deltaTime * spin);
     }
 }

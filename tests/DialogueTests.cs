@@ -156,8 +156,10 @@ public class DialogueTests
         Next();
         Assert.Equal("2 deliveries to B received.<br>[E]", Display);
         Assert.Equal(2, PersistentData.Instance.packagesDelivered);
-        Assert.Equal(0, inventory.Deliveries['B']);
-        Assert.Equal(1, inventory.Deliveries['C']);
+        Next(3);
+        char handed = Display[22];  // the stop's own new package may be for B or C
+        Assert.Equal(handed == 'B' ? 1 : 0, inventory.Deliveries['B']);
+        Assert.Equal(handed == 'C' ? 2 : 1, inventory.Deliveries['C']);
     }
 
     [Fact]

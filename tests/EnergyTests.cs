@@ -72,6 +72,9 @@ public class EnergyTests
     public void InventoryFormsReportFailures()
     {
         Load("Overworld");
+        Engine.Load("Overworld");
+        Bar.AddInventoryScrap();  // a pickup before the bar's Start is kept
+        Run(1);
         Bar.InstallCrystalFromInventory();
         Run(2);
         Assert.Equal("You don't have any crystals in your inventory.", Fail);
@@ -80,10 +83,14 @@ public class EnergyTests
         Assert.True(Printed("CollectibleCrystals/Counter: x1"));
         Assert.True(Bar.RemoveInventoryCrystal());
         Assert.False(Bar.RemoveInventoryCrystal());
+        Press(KeyCode.I, KeyCode.I, KeyCode.I, KeyCode.I, KeyCode.I, KeyCode.I);
+        Bar.InstallSocketFromInventory();  // all six installed: the scrap is handed back
+        Assert.True(Bar.RemoveInventoryScrap());
         Bar.UninstallCrystalVoid();
         Run(1100);  // each fading message shows for 5 s
         string[] fails = { "any crystals in your inventory.", "any empty sockets to install a crystal.", "any crystals to uninstall." };
         Assert.All(fails, f => Assert.True(Printed("FailText: You don't have " + f)));
+        Assert.True(Printed("FailText: You already have the max sockets installed."));
     }
 
     // Walks into the workbench from its left and picks a choice.

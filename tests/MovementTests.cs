@@ -97,6 +97,11 @@ public class MovementTests
         Run(40, KeyCode.W);
         Assert.Equal(0.5f, Player.y, 3);
         Assert.InRange(Player.z, 4, 8);
+        Run(1, KeyCode.Space);  // land on the ledge, then walk off it: the fall starts from rest
+        Run(60);
+        WalkUntil(KeyCode.W, () => Player.y < 0.5f);
+        Run(3);
+        Assert.True(Player.y > 0.3f);
     }
 
     [Fact]
@@ -173,7 +178,7 @@ public class MovementTests
     {
         Load("Basic Movement");
         Run(50, KeyCode.W);
-        Assert.True(Player.z > 8);
+        Assert.True(Player.z > 9.7f);  // full speed, though the camera looks down
         Run(1, KeyCode.Space);
         Run(10);
         float y = Player.y;
