@@ -21,7 +21,7 @@ public class UpdateCameraTarget : MonoBehaviour
         //-89 is refernce point to start raising
         
  
-        transform.position = transform.position = center.position + Vector3.up *
+        transform.position = center.position + Vector3.up *
             Mathf.Clamp01(-rig.rotationXAxis/89) * 6f * (Mathf.Log10(Mathf.Clamp(((31f-rig.distance)/31f), 0.001f, 2))+4);
     }
 }
