@@ -11,11 +11,11 @@ public class SceneTwoUsePersistentData : MonoBehaviour
     {
         quickUpgrade();
 
-        bool a = PersistentData.Instance.generous;
-        Debug.Log(a);
+        bool generous = PersistentData.Instance.generous;
+        Debug.Log(generous);
 
         // Generous setting grants a second socket and crystal on top of the first.
-        if (a) {
+        if (generous) {
             quickUpgrade();
         }
 
