@@ -103,7 +103,7 @@ public class Cache : MonoBehaviour
                     piece.Rotate(new Vector3(0, 180f * Time.deltaTime, 0));
                     // Each scrap piece gets a phase offset of i/count of a full cycle, so with 4
                     // pieces they bob a quarter wave apart.
-                    piece.position = new Vector3(piece.position.x, yPos + Mathf.Sin((float)i / (float)transform.GetChild(0).childCount * 2f * Mathf.PI + Time.realtimeSinceStartup * 2f) * 0.4f + 1, piece.position.z);
+                    piece.position = new Vector3(piece.position.x, yPos + Mathf.Sin((float)i / transform.GetChild(0).childCount * 2f * Mathf.PI + Time.realtimeSinceStartup * 2f) * 0.4f + 1, piece.position.z);
                 }
             }
             else
