@@ -40,9 +40,7 @@ public class NormieCutsceneSequence : MonoBehaviour
             {
                 // For example, with 4 seconds left the model is halfway between the two points.
                 modelTransform.position = Vector3.Lerp(ascendStart.position, ascendEnd.position, 1f - (cutsceneDuration / 8f));
-                Quaternion cur = modelTransform.rotation;
-                cur *= Quaternion.AngleAxis(-2f * Mathf.Rad2Deg * Time.deltaTime, Vector3.right);
-                modelTransform.rotation = cur;
+                modelTransform.rotation *= Quaternion.AngleAxis(-2f * Mathf.Rad2Deg * Time.deltaTime, Vector3.right);
             }
 
             yield return null;
