@@ -57,9 +57,9 @@ public class TextHandler : MonoBehaviour
             }
             m.choices = new List<choice>();
             foreach (UnityEvent consequence in consequences) {
-                choice h = new choice();
-                h.consequence = consequence;
-                m.choices.Add(h);
+                choice c = new choice();
+                c.consequence = consequence;
+                m.choices.Add(c);
             }
         } else{
             m.text = text;
@@ -107,9 +107,9 @@ public class TextHandler : MonoBehaviour
             //check for remaining messages in queue to skip this one
             if (!m.strong) {
                 // Index 0 is this message; a later strong one cuts it short.
-                message[] head = messageQueue.ToArray();
-                for (int i = 1; i < head.Length; i++) {
-                    if (head[i].strong) {
+                message[] queued = messageQueue.ToArray();
+                for (int i = 1; i < queued.Length; i++) {
+                    if (queued[i].strong) {
                         messageComplete = true;
                         break;
                     }
@@ -131,9 +131,9 @@ public class TextHandler : MonoBehaviour
                     if (m.choices != null) {
                         // The first choice is key 1, the next key 2, in list order.
                         KeyCode key = KeyCode.Alpha1;
-                        foreach (choice consequence in m.choices) {
+                        foreach (choice c in m.choices) {
                             if (Input.GetKeyDown(key)) {
-                                consequence.consequence.Invoke();
+                                c.consequence.Invoke();
                                 messageComplete = true;
                             }
                             key++;
